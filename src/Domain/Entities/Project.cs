@@ -1,0 +1,6 @@
+namespace ProGradeFinance.Domain.Entities;
+
+public class Project
+{
+    public Guid Id { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace ProGradeFinance.Domain.Entities;
+
+public class RecurringTransaction
+{
+    public Guid Id { get; set; }
+}

@@ -1,0 +1,8 @@
+namespace ProGradeFinance.Domain.Enums;
+
+public enum AuditAction
+{
+    Create,
+    Update,
+    Delete
+}

@@ -1,0 +1,5 @@
+namespace ProGradeFinance.Domain.Interfaces;
+
+public interface IExportService
+{
+}

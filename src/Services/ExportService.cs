@@ -1,0 +1,7 @@
+using ProGradeFinance.Domain.Interfaces;
+
+namespace ProGradeFinance.Infrastructure.Services;
+
+public class ExportService : IExportService
+{
+}
