@@ -1,3 +1,4 @@
+using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using ProGradeFinance.Domain.Interfaces;
 using ProGradeFinance.Infrastructure.Data;
@@ -31,7 +32,8 @@ public class BackupService : IBackupService
         }
 
         await _context.Database.EnsureCreatedAsync(ct);
-        
+        // Closing the pooled connections checkpoints the WAL into the file that is copied.
+        SqliteConnection.ClearAllPools();
         await Task.Run(() => System.IO.File.Copy(dbPath, backupPath, overwrite: true), ct);
         return backupPath;
     }
@@ -49,8 +51,9 @@ public class BackupService : IBackupService
             throw new InvalidOperationException("Cannot determine database path.");
         }
 
-        // Close all connections before overwriting
+        // Close the context's connection and the pooled ones, so that no stale WAL is replayed over the restored file
         await _context.Database.CloseConnectionAsync();
+        SqliteConnection.ClearAllPools();
         
         await Task.Run(() => System.IO.File.Copy(backupPath, dbPath, overwrite: true), ct);
         

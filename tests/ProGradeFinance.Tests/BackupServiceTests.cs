@@ -1,0 +1,40 @@
+using Microsoft.Extensions.DependencyInjection;
+using ProGradeFinance.Domain.Entities;
+using ProGradeFinance.Domain.Interfaces;
+
+namespace ProGradeFinance.Tests;
+
+public class BackupServiceTests
+{
+    [Fact]
+    public async Task RestoreBringsBackTheBackupsState()
+    {
+        using var provider = TestHost.Create();
+        await AddAsync(provider, new Account());
+        string backup;
+        using (var scope = provider.CreateScope())
+        {
+            var backups = scope.ServiceProvider.GetRequiredService<IBackupService>();
+            backup = await backups.CreateBackupAsync();
+            Assert.Contains(backup, await backups.GetBackupFilesAsync());
+        }
+        await AddAsync(provider, new Account());
+
+        using (var scope = provider.CreateScope())
+        {
+            var backups = scope.ServiceProvider.GetRequiredService<IBackupService>();
+            await Assert.ThrowsAsync<FileNotFoundException>(() => backups.RestoreBackupAsync(backup + ".missing"));
+            await backups.RestoreBackupAsync(backup);
+        }
+        using (var scope = provider.CreateScope())
+            Assert.Single(await scope.ServiceProvider.GetRequiredService<IUnitOfWork>().Accounts.GetAllAsync());
+    }
+
+    private static async Task AddAsync(IServiceProvider provider, Account account)
+    {
+        using var scope = provider.CreateScope();
+        var unitOfWork = scope.ServiceProvider.GetRequiredService<IUnitOfWork>();
+        await unitOfWork.Accounts.AddAsync(account);
+        await unitOfWork.SaveChangesAsync();
+    }
+}
