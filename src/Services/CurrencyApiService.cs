@@ -11,7 +11,7 @@ public class CurrencyApiService : ICurrencyService
 {
     private readonly HttpClient _httpClient;
     private readonly AppDbContext _context;
-    private const string ApiBaseUrl = "https://api.exchangerate-api.com/v4/latest/";
+    private static readonly string ApiBaseUrl = Environment.GetEnvironmentVariable("CURRENCY_API_URL") ?? "https://api.exchangerate-api.com/v4/latest/";
 
     public CurrencyApiService(HttpClient httpClient, AppDbContext context)
     {
