@@ -32,9 +32,11 @@ public class BackupService : IBackupService
         }
 
         await _context.Database.EnsureCreatedAsync(ct);
-        // Closing the pooled connections checkpoints the WAL into the file that is copied.
-        SqliteConnection.ClearAllPools();
-        await Task.Run(() => System.IO.File.Copy(dbPath, backupPath, overwrite: true), ct);
+        // SQLite's backup API copies the commits that still stand in the WAL too.
+        await _context.Database.OpenConnectionAsync(ct);
+        using (var backup = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = backupPath, Pooling = false }.ToString()))
+            await Task.Run(() => ((SqliteConnection)_context.Database.GetDbConnection()).BackupDatabase(backup), ct);
+        await _context.Database.CloseConnectionAsync();
         return backupPath;
     }
 
@@ -51,11 +53,13 @@ public class BackupService : IBackupService
             throw new InvalidOperationException("Cannot determine database path.");
         }
 
-        // Close the context's connection and the pooled ones, so that no stale WAL is replayed over the restored file
+        // SQLite's backup API overwrites the database through its own locks and WAL, so open connections see the restored data
         await _context.Database.CloseConnectionAsync();
-        SqliteConnection.ClearAllPools();
-        
-        await Task.Run(() => System.IO.File.Copy(backupPath, dbPath, overwrite: true), ct);
+        using (var backup = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = backupPath, Pooling = false }.ToString()))
+        {
+            backup.Open();
+            await Task.Run(() => backup.BackupDatabase((SqliteConnection)_context.Database.GetDbConnection()), ct);
+        }
         
         // Reopen connection
         await _context.Database.OpenConnectionAsync(ct);

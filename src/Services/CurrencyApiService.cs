@@ -37,7 +37,7 @@ public class CurrencyApiService : ICurrencyService
         try
         {
             var response = await _httpClient.GetStringAsync(ApiBaseUrl + fromCurrency, ct);
-            var json = JsonDocument.Parse(response);
+            using var json = JsonDocument.Parse(response);
             if (json.RootElement.TryGetProperty("rates", out var rates))
             {
                 if (rates.TryGetProperty(toCurrency, out var rate))
@@ -55,6 +55,7 @@ public class CurrencyApiService : ICurrencyService
                     return rateValue;
                 }
             }
+            throw new KeyNotFoundException($"The exchange-rate API has no {fromCurrency} to {toCurrency} rate.");
         }
         catch
         {
@@ -63,9 +64,8 @@ public class CurrencyApiService : ICurrencyService
             var toEntity = await _context.Currencies.FirstOrDefaultAsync(c => c.Code == toCurrency, ct);
             if (fromEntity != null && toEntity != null && fromEntity.ExchangeRateToBase > 0)
                 return toEntity.ExchangeRateToBase / fromEntity.ExchangeRateToBase;
+            throw;
         }
-
-        return 1m;
     }
 
     public async Task RefreshRatesAsync(string baseCurrency, CancellationToken ct = default)
@@ -73,7 +73,7 @@ public class CurrencyApiService : ICurrencyService
         try
         {
             var response = await _httpClient.GetStringAsync(ApiBaseUrl + baseCurrency, ct);
-            var json = JsonDocument.Parse(response);
+            using var json = JsonDocument.Parse(response);
             if (!json.RootElement.TryGetProperty("rates", out var rates))
                 return;
 

@@ -1,6 +1,8 @@
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using ProGradeFinance.Domain.Entities;
 using ProGradeFinance.Domain.Interfaces;
+using ProGradeFinance.Infrastructure.Data;
 
 namespace ProGradeFinance.Tests;
 
@@ -10,6 +12,9 @@ public class BackupServiceTests
     public async Task RestoreBringsBackTheBackupsState()
     {
         using var provider = TestHost.Create();
+        // A context that keeps its connection open, as one does after a restore: commits stay in the WAL.
+        using var open = provider.CreateScope();
+        await open.ServiceProvider.GetRequiredService<AppDbContext>().Database.OpenConnectionAsync();
         await AddAsync(provider, new Account());
         string backup;
         using (var scope = provider.CreateScope())

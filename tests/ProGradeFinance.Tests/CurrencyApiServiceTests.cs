@@ -30,7 +30,8 @@ public class CurrencyApiServiceTests
         Assert.Equal(0.5m, await currencies.GetExchangeRateAsync("USD", "EUR"));
         Assert.Equal(2m, await currencies.GetExchangeRateAsync("EUR", "USD"));
         Assert.Equal(1m, await currencies.GetExchangeRateAsync("EUR", "EUR"));
-        Assert.Equal(2, api.Paths.Count);
+        await Assert.ThrowsAsync<HttpRequestException>(() => currencies.GetExchangeRateAsync("USD", "GBP"));
+        Assert.Equal(3, api.Paths.Count);
     }
 
     [Fact]
@@ -49,6 +50,7 @@ public class CurrencyApiServiceTests
         Assert.True(stored[0].LastUpdated > DateTime.UtcNow.AddMinutes(-1));
         Assert.Equal(default, stored[2].LastUpdated);
         Assert.Equal(1.2346m, currencies.Convert(10m, 0.123456m));
+        Assert.Equal(3m, await currencies.GetExchangeRateAsync("USD", "XAU"));
     }
 
     private static async Task<ServiceProvider> CreateAsync(ApiHandler api, params Currency[] stored)
